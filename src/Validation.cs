@@ -9,7 +9,7 @@ namespace Seldenix
     /// sets the error mark and, when both tc and page are given, switches to that tab. A valid
     /// field returns false without clearing a mark the provider already shows.
     /// </summary>
-    class Validation
+    public class Validation
     {
 
         public static bool NotEmpty(TextBox tb, ErrorProvider errorProvider1)
