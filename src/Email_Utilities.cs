@@ -208,11 +208,9 @@ namespace Seldenix
                 if (currentstr.IndexOf("@", 0) > 0 && currentstr.IndexOf("@", 0) < (currentstr.Length - 1))
                 {
                     string domain = currentstr.Substring(currentstr.IndexOf("@", 0) + 1);
-                    // The domain may not contain a second "@" anywhere after its first character,
-                    // and it needs a dot after its first character. An "@" at the very first
-                    // character of the domain is not caught, because IndexOf returns 0 and the
-                    // check is "<= 0".
-                    if (domain.IndexOf("@", 0) <= 0 && domain.IndexOf(".", 0) > 0)
+                    // The domain may not contain a second "@" anywhere, and it needs a dot after
+                    // its first character.
+                    if (domain.IndexOf("@", 0) < 0 && domain.IndexOf(".", 0) > 0)
                     {
                         if (domain.Substring(0, 1) != "_"
                             && domain.Substring(domain.Length - 1) != "_"
@@ -250,8 +248,7 @@ namespace Seldenix
 
         /// <summary>
         /// Applies the same rules as Parse_Mailaddresses to the first token only. The out values
-        /// are "" whenever it returns false. Unlike the list parser, a domain with "@" at index 0
-        /// is also allowed through, since the check is "&gt; 0".
+        /// are "" whenever it returns false.
         /// </summary>
         public static bool Parse_Mailaddress(string instr, out string fulladdress, out string localpart, out string domainpart)
         {
@@ -283,7 +280,7 @@ namespace Seldenix
             if (currentstr.IndexOf("@", 0) <= 0) { return false; }
             if (currentstr.IndexOf("@", 0) >= (currentstr.Length - 1)) { return false; }
             string domain = currentstr.Substring(currentstr.IndexOf("@", 0) + 1);
-            if (domain.IndexOf("@", 0) > 0) { return false; }
+            if (domain.IndexOf("@", 0) >= 0) { return false; }
             if (domain.IndexOf(".", 0) <= 0) { return false; }
             if (domain.Substring(0, 1) == "_") { return false; }
             if (domain.Substring(domain.Length - 1) == "_") { return false; }
@@ -465,11 +462,9 @@ namespace Seldenix
                                     {
                                         splitter = splitter.Substring(sthree.Length + 1);
                                         string sfour = splitter;
-                                        // A fourth dot rejects the token, but only when it does
-                                        // not directly follow sthree. A trailing dot such as
-                                        // "1.2.3.4." passes this check, yet then fails on an empty
-                                        // sfour.
-                                        if (sfour.IndexOf(".", 0) <= 0)
+                                        // A fourth dot anywhere in sfour rejects the token, as in
+                                        // "1.2.3..4" or "1.2.3.4.".
+                                        if (sfour.IndexOf(".", 0) < 0)
                                         {
                                             if (sfour.Length >= 1 )
                                             {
@@ -517,14 +512,14 @@ namespace Seldenix
             return "";
         }
         /// <summary>
-        /// Formats dt with the UTC offset for the current moment, not for dt itself. Only whole
+        /// Formats dt with the local UTC offset in force at dt. Only whole
         /// hours are used, so a +05:30 zone gives "+0500", and zero gives "+0000" because the sign
         /// defaults to "+". Any digits in offsetstr sit inside a custom format, where the digit
         /// characters are copied literally.
         /// </summary>
         public static string GetRFC822Date(System.DateTime dt)
         {
-            int hours = System.TimeZone.CurrentTimeZone.GetUtcOffset(System.DateTime.Now).Hours;
+            int hours = System.TimeZone.CurrentTimeZone.GetUtcOffset(dt).Hours;
             string offsetstr = "+" + hours.ToString().PadLeft(2, '0');
             if (hours < 0)
             {

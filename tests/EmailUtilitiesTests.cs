@@ -44,6 +44,7 @@ namespace Seldenix.Tests
         [InlineData("a@", "")]
         [InlineData("a@bde", "")]
         [InlineData("a@b.de@c.de", "")]
+        [InlineData("a@@b.de", "")]
         [InlineData("a@-b.de", "")]
         [InlineData("a@b.de-", "")]
         [InlineData("a@_b.de", "")]
@@ -158,6 +159,7 @@ namespace Seldenix.Tests
         [InlineData("1.2..3", false)]
         [InlineData("1.2.3.", false)]
         [InlineData("1.2.3.4.", false)]
+        [InlineData("1.2.3..4", false)]
         [InlineData("1.2.3.4.5", false)]
         public void Parse_IPs_keeps_or_drops_a_token(string token, bool kept)
         {
@@ -175,12 +177,13 @@ namespace Seldenix.Tests
         [Fact]
         public void A_date_is_formatted_for_a_mail_header_with_its_offset()
         {
-            // The test run sets TZ=Europe/Berlin (test.runsettings): +0100 in winter.
+            // The test run sets TZ=Europe/Berlin (test.runsettings): +0100 in winter, +0200 in summer.
             CultureInfo culture = Thread.CurrentThread.CurrentCulture;
             Thread.CurrentThread.CurrentCulture = CultureInfo.InvariantCulture;
             try
             {
                 Assert.Equal("Thu, 15 Jan 2026 08:05:09 +0100", Email_Utilities.GetRFC822Date(new DateTime(2026, 1, 15, 8, 5, 9)));
+                Assert.Equal("Wed, 01 Jul 2026 12:00:00 +0200", Email_Utilities.GetRFC822Date(new DateTime(2026, 7, 1, 12, 0, 0)));
             }
             finally
             {
