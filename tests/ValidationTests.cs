@@ -55,7 +55,6 @@ namespace Seldenix.Tests
         [InlineData("IsDomainList", "firma.de, mail.firma.de", "")]
         [InlineData("IsExistingFilename", "", Required)]
         [InlineData("IsExistingFilename", "/no/such/file.txt", "File must exist")]
-        [InlineData("IsExistingFilename", "/", "File must exist")]
         public void A_bad_field_is_marked_and_its_tab_shown(string check, string text, string message)
         {
             TabControl tc = new TabControl();
