@@ -14,7 +14,7 @@ namespace Seldenix
     {
         public static bool IsValidEmail(string email)
         {
-            Regex rx = new Regex(@"[a-zA-Z0-9._%+-]+@[a-zA-Z0-9.-]+\.[a-zA-Z]{2,4}",RegexOptions.IgnorePatternWhitespace);
+            Regex rx = new Regex(@"^[a-zA-Z0-9._%+-]+@[a-zA-Z0-9.-]+\.[a-zA-Z]{2,}$",RegexOptions.IgnorePatternWhitespace);
             bool ok = false;
             // A null or empty input returns false instead of reaching IsMatch.
             if (String.IsNullOrEmpty(email))
@@ -468,16 +468,16 @@ namespace Seldenix
                                         {
                                             if (sfour.Length >= 1 )
                                             {
-                                                // A part too long for Int32 parses to 0 and so falls
-                                                // inside the range. For example, "99999999999.1.1.1"
-                                                // would be kept.
-                                                if (String_to_Int32_or_zero(sone) >= 0 && String_to_Int32_or_zero(sone) <= 255)
+                                                // A part too long for Int32 fails to parse and so rejects
+                                                // the token, as in "99999999999.1.1.1".
+                                                Int32 part;
+                                                if (Int32.TryParse(sone, out part) && part >= 0 && part <= 255)
                                                 {
-                                                    if (String_to_Int32_or_zero(stwo) >= 0 && String_to_Int32_or_zero(stwo) <= 255)
+                                                    if (Int32.TryParse(stwo, out part) && part >= 0 && part <= 255)
                                                     {
-                                                        if (String_to_Int32_or_zero(sthree) >= 0 && String_to_Int32_or_zero(sthree) <= 255)
+                                                        if (Int32.TryParse(sthree, out part) && part >= 0 && part <= 255)
                                                         {
-                                                            if (String_to_Int32_or_zero(sfour) >= 0 && String_to_Int32_or_zero(sfour) <= 255)
+                                                            if (Int32.TryParse(sfour, out part) && part >= 0 && part <= 255)
                                                             {
                                                                 ips.Add(currentstr);
 
@@ -528,7 +528,7 @@ namespace Seldenix
             }
 
 
-            return dt.ToString("ddd, dd MMM yyyy HH:mm:ss " + offsetstr.PadRight(5, '0'));
+            return dt.ToString("ddd, dd MMM yyyy HH:mm:ss " + offsetstr.PadRight(5, '0'), System.Globalization.CultureInfo.InvariantCulture);
         }
         //========
         public static string parse_received_for(string parsestr)

@@ -70,8 +70,6 @@ namespace Seldenix
                 }
                 return true;
             }
-            // IsValidEmail is unanchored, so text that only contains an address somewhere is
-            // accepted.
             if (!Email_Utilities.IsValidEmail(tb.Text))
             {
                 errorProvider1.SetError(tb, "Must be a valid email address");

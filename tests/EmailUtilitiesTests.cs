@@ -20,6 +20,8 @@ namespace Seldenix.Tests
         {
             Assert.True(Email_Utilities.IsValidEmail("info@firma.de"));
             Assert.False(Email_Utilities.IsValidEmail("info at firma.de"));
+            Assert.False(Email_Utilities.IsValidEmail("x <info@firma.de> y"));
+            Assert.True(Email_Utilities.IsValidEmail("info@firma.online"));
             Assert.False(Email_Utilities.IsValidEmail(""));
             Assert.False(Email_Utilities.IsValidEmail(null));
         }
@@ -178,8 +180,9 @@ namespace Seldenix.Tests
         public void A_date_is_formatted_for_a_mail_header_with_its_offset()
         {
             // The test run sets TZ=Europe/Berlin (test.runsettings): +0100 in winter, +0200 in summer.
+            // A German culture must not change the English day and month names.
             CultureInfo culture = Thread.CurrentThread.CurrentCulture;
-            Thread.CurrentThread.CurrentCulture = CultureInfo.InvariantCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
             try
             {
                 Assert.Equal("Thu, 15 Jan 2026 08:05:09 +0100", Email_Utilities.GetRFC822Date(new DateTime(2026, 1, 15, 8, 5, 9)));
