@@ -26,6 +26,17 @@ namespace Seldenix.Tests
             }
         }
 
+        // A settings form's TabControl with "General" shown and "Mail" behind it.
+        private static TabControl TwoTabs(out TabPage first, out TabPage page)
+        {
+            TabControl tc = new TabControl();
+            first = new TabPage("General");
+            page = new TabPage("Mail");
+            tc.TabPages.Add(first);
+            tc.TabPages.Add(page);
+            return tc;
+        }
+
         [Theory]
         [InlineData("NotEmpty", "", Required)]
         [InlineData("NotEmpty", "x", "")]
@@ -57,11 +68,8 @@ namespace Seldenix.Tests
         [InlineData("IsExistingFilename", "/no/such/file.txt", "File must exist")]
         public void A_bad_field_is_marked_and_its_tab_shown(string check, string text, string message)
         {
-            TabControl tc = new TabControl();
-            TabPage first = new TabPage("General");
-            TabPage page = new TabPage("Mail");
-            tc.TabPages.Add(first);
-            tc.TabPages.Add(page);
+            TabPage first, page;
+            TabControl tc = TwoTabs(out first, out page);
             TextBox tb = new TextBox();
             tb.Text = text;
             ErrorProvider errors = new ErrorProvider();
@@ -86,11 +94,8 @@ namespace Seldenix.Tests
         [Fact]
         public void The_tab_stays_unless_both_tab_control_and_page_are_given()
         {
-            TabControl tc = new TabControl();
-            TabPage first = new TabPage("General");
-            TabPage page = new TabPage("Mail");
-            tc.TabPages.Add(first);
-            tc.TabPages.Add(page);
+            TabPage first, page;
+            TabControl tc = TwoTabs(out first, out page);
             TextBox tb = new TextBox();
             ErrorProvider errors = new ErrorProvider();
 
