@@ -345,37 +345,37 @@ namespace Seldenix
         /// </summary>
         public static string Chilkat_extract_Serverresponse_from_SMTP_Sessionlog(string Sessionlog, string LastSmtpStatus)
         {
-            string foo = Sessionlog;
-            foo = foo.Trim();
-            if (foo.Length > 2)
+            string response = Sessionlog;
+            response = response.Trim();
+            if (response.Length > 2)
             {
-                foo = foo.Replace("<CRLF>", "\r\n");
+                response = response.Replace("<CRLF>", "\r\n");
                 // A trailing break has to be dropped first, or the loop below would strip
                 // everything up to the very end and leave only "\n".
-                if (foo.Substring(foo.Length - 2, 2) == "\r\n")
+                if (response.Substring(response.Length - 2, 2) == "\r\n")
                 {
-                    foo = foo.Substring(0, foo.Length - 2);
+                    response = response.Substring(0, response.Length - 2);
                 }
 
                 // Removes one character at a time until no "\r\n" remains, which leaves "\n" plus
                 // the last line. The next step removes that "\n". For example, "220 hi\r\n250 ok"
                 // ends as "250 ok".
-                while (foo.IndexOf("\r\n") >= 0 && foo.Length > 1)
+                while (response.IndexOf("\r\n") >= 0 && response.Length > 1)
                 {
-                    foo = foo.Substring(1);
+                    response = response.Substring(1);
                 }
-                if (foo.Length > 1 && foo.Substring(0, 1) == "\n")
+                if (response.Length > 1 && response.Substring(0, 1) == "\n")
                 {
-                    foo = foo.Substring(1);
+                    response = response.Substring(1);
                 }
 
             }
             else
             {
 
-                foo = LastSmtpStatus;
+                response = LastSmtpStatus;
             }
-            return foo;
+            return response;
 
         }
         /// <summary>
@@ -384,30 +384,30 @@ namespace Seldenix
         /// </summary>
         public static string Chilkat_extract_Serverresponse_from_POP3_Sessionlog(string Sessionlog)
         {
-            string foo = Sessionlog;
-            foo = foo.Trim();
-            if (foo.Length > 2)
+            string response = Sessionlog;
+            response = response.Trim();
+            if (response.Length > 2)
             {
-                if (foo.Substring(foo.Length - 2, 2) == "\r\n")
+                if (response.Substring(response.Length - 2, 2) == "\r\n")
                 {
-                    foo = foo.Substring(0, foo.Length - 2);
+                    response = response.Substring(0, response.Length - 2);
                 }
 
-                while (foo.IndexOf("\r\n") >= 0 && foo.Length > 1)
+                while (response.IndexOf("\r\n") >= 0 && response.Length > 1)
                 {
-                    foo = foo.Substring(1);
+                    response = response.Substring(1);
                 }
-                if (foo.Length > 1 && foo.Substring(0, 1) == "\n")
+                if (response.Length > 1 && response.Substring(0, 1) == "\n")
                 {
-                    foo = foo.Substring(1);
+                    response = response.Substring(1);
                 }
-                if (foo.IndexOf("<") == 0)
+                if (response.IndexOf("<") == 0)
                 {
-                    foo = foo.Substring(1);
+                    response = response.Substring(1);
                 }
 
             }
-            return foo;
+            return response;
 
         }
         /// <summary>
