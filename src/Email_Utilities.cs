@@ -58,9 +58,9 @@ namespace Seldenix
             
             System.Collections.ArrayList adrs = new System.Collections.ArrayList();
             
-            foreach (object aaa in adrs_in)
+            foreach (string item in adrs_in)
             {
-                string thestr = ((string)aaa).ToLower();
+                string thestr = item.ToLower();
                 bool exists = false;
                 foreach (string thestr2 in adrs)
                 {
@@ -197,7 +197,7 @@ namespace Seldenix
                     findstr = findstr.Substring(1);
                 }
 
-                while (currentstr.Length > 0 && !char_ok_in_mailaddress(currentstr.Substring(currentstr.Length - 1)[0], true))
+                while (currentstr.Length > 0 && !char_ok_in_mailaddress(currentstr[currentstr.Length - 1], true))
                 {
                     currentstr = currentstr.Substring(0, currentstr.Length - 1);
                 }
@@ -270,7 +270,7 @@ namespace Seldenix
                 findstr = findstr.Substring(1);
             }
 
-            while (currentstr.Length > 0 && !char_ok_in_mailaddress(currentstr.Substring(currentstr.Length - 1)[0], true))
+            while (currentstr.Length > 0 && !char_ok_in_mailaddress(currentstr[currentstr.Length - 1], true))
             {
                 currentstr = currentstr.Substring(0, currentstr.Length - 1);
             }
@@ -317,17 +317,16 @@ namespace Seldenix
         /// </summary>
         public static bool is_a_domain(string istr)
         {
-            string newstr = "";
+            string domain = "";
             while (istr.Length > 0 && char_ok_in_mailaddress(istr[0]))
             {
 
-                newstr += istr[0];
+                domain += istr[0];
                 istr = istr.Substring(1);
             }
 
-            if (newstr.IndexOf("@", 0) >= 0) { return false; }
+            if (domain.IndexOf("@", 0) >= 0) { return false; }
 
-            string domain = newstr;
             if (domain.IndexOf(".", 0) <= 0) { return false; }
             if (domain.Substring(0, 1) == "_") { return false; }
             if (domain.Substring(domain.Length - 1) == "_") { return false; }
@@ -573,7 +572,7 @@ namespace Seldenix
                 string adrs = "";
                 // This is never "", because a space is always appended. The adrs != "" check below
                 // therefore always passes.
-                adrs = adrs + Seldenix.Email_Utilities.ExtractMultipleAddressesfromEmailString(currentstr) + " ";
+                adrs = adrs + ExtractMultipleAddressesfromEmailString(currentstr) + " ";
                 if (adrs != "")
                 {
                     if (foundfor)
